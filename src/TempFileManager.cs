@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;using System.Linq;
-using System.Threading.Tasks;using System.Windows;using Visio.Code.Classes.KeyenceDll;using ZebraNetBridge;
+using System.Threading.Tasks;using System.Windows;
 namespace Visio {
 
   /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using System.IO.Compression;using System.Linq;using System.Net;using System.Net.Mail;using System.Windows;using CsvHelper;using Newtonsoft.Json;using Visio.Code.Classes.KeyenceDll;using Visio.Data;using Visio.Drawing;using Visio.Messages;using Visio.Report;using ZebraNetBridge;
+using System.IO.Compression;using System.Linq;using System.Net;using System.Net.Mail;using System.Windows;using CsvHelper;using Newtonsoft.Json;
 
 namespace Visio {
   public class Utility : BaseINPC {

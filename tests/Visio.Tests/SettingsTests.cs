@@ -1,0 +1,68 @@
+using System.IO;
+using Visio.ProjectHandling;
+using Xunit;
+
+namespace Visio.Tests
+{
+    public class SettingsTests
+    {
+        [Fact]
+        public void FileSettingsSurviveSaveAndLoad()
+        {
+            SetupInfo.Separator = ";";
+            SetupInfo.Order = "X,Y,N,R,V,P";
+            SetupInfo.SkipLines = 2;
+            SetupInfo.InvertY = true;
+            SetupInfo.BoardNumberX = 3;
+            SetupInfo.OpenFileFilter = FileFilter.Rpt;
+            SetupInfo.BoardOriginPosition = CadOriginPosition.TopRight;
+            Assert.True(SetupInfo.Save());
+
+            SetupInfo.Separator = " ";
+            SetupInfo.Order = "N,X,Y,R,V,P";
+            SetupInfo.SkipLines = 0;
+            SetupInfo.InvertY = false;
+            SetupInfo.BoardNumberX = 1;
+            SetupInfo.OpenFileFilter = FileFilter.All;
+            SetupInfo.BoardOriginPosition = CadOriginPosition.BottomLeft;
+            SetupInfo.LoadPrefs();
+
+            Assert.Equal((";", "X,Y,N,R,V,P", 2, true, 3, FileFilter.Rpt, CadOriginPosition.TopRight),
+                (SetupInfo.Separator, SetupInfo.Order, SetupInfo.SkipLines, SetupInfo.InvertY, SetupInfo.BoardNumberX, SetupInfo.OpenFileFilter, SetupInfo.BoardOriginPosition));
+        }
+
+        [Fact]
+        public void ProjectCountersCountSavesOfTheLoadedProjectAndClose()
+        {
+            var infos = new JsonInfos();
+            infos.IncrementProjectNumbers("board.vspj");
+            Assert.Equal(1, infos.ProjectNumbers["board.vspj"]);
+            Assert.Equal(1, infos.LoadedProjectNumbers);
+
+            infos.CloseProject();
+            Assert.False(infos.IsProjectLoaded);
+            Assert.Equal(0, infos.LoadedProjectNumbers);
+
+            infos.LoadedProject = "board.vspj";
+            Assert.Equal(1, infos.LoadedProjectNumbers);
+            infos.IncrementProjectNumbers("other.vspj");
+            Assert.Equal(2, infos.ProjectNumbers["board.vspj"]);
+            Assert.False(infos.ProjectNumbers.ContainsKey("other.vspj"));
+        }
+
+        [Fact]
+        public void TempFoldersAreRemovedWithNestedAndReadOnlyFiles()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "visio-temp-" + System.Guid.NewGuid().ToString("N"));
+            string nested = Directory.CreateDirectory(Path.Combine(root, "pictures", "old")).FullName;
+            File.WriteAllText(Path.Combine(nested, "r1.png"), "x");
+            File.WriteAllText(Path.Combine(root, "job.txt"), "x");
+            File.SetAttributes(Path.Combine(root, "job.txt"), FileAttributes.ReadOnly);
+
+            TempFileManager.AggiungiCartella(root);
+            TempFileManager.EliminaCartelle();
+
+            Assert.False(Directory.Exists(root));
+        }
+    }
+}
