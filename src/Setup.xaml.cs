@@ -254,6 +254,8 @@ namespace Visio {
         /// </summary>
         public Setup() {
             InitializeComponent();
+            ComComboBox.ItemsSource = System.IO.Ports.SerialPort.GetPortNames();
+            CamComboBox.ItemsSource = WPFMediaKit.DirectShow.Controls.MultimediaUtil.VideoInputDevices.Select(d => d.Name);
             LoadedFile = ViewModelFile.ViewModelFileInstance;
             Serial = ViewModelSerial.ViewModelSerialInstance;
 
