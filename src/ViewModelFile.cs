@@ -410,12 +410,14 @@ namespace Visio
                     StreamReader file = System.IO.File.OpenText(filename);
                     // Skips header lines. It stops early on a file shorter than skipLines, because
                     // ReadLine then returns null.
+                    int lineNumber = skipLines;
                     for (int j = 0; j < skipLines; j++)
                         if(file.ReadLine() == null)
                             break;
                     while (!file.EndOfStream)
                     {
                         line = file.ReadLine();
+                        lineNumber++;
                         if (line.Equals(""))
                             continue;
 
@@ -435,8 +437,10 @@ namespace Visio
                         catch (Exception e)
                         {
                             GenericEventArgs ev = new GenericEventArgs();
-                            ev.Messages.Enqueue("Could not convert line " + i + ", check the file!");
-                            LoadingError(ev);
+                            ev.Messages.Enqueue("Could not convert line " + lineNumber + ", check the file!");
+                            // Each board rereads the file, so the line is reported on the first pass only.
+                            if (i == 0)
+                                LoadingError(ev);
                         }
 
                     }

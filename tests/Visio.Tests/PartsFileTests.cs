@@ -84,6 +84,25 @@ namespace Visio.Tests
         }
 
         [Fact]
+        public void BadPlacementLineIsReportedOnceByItsLineInTheFile()
+        {
+            // "ten" is no number. Under Mono the separator lookup (Prefs) fails first, which
+            // reports the line the same way.
+            string file = Path.Combine(dir, "bad.mnt");
+            File.WriteAllLines(file, new[] { "header", "", "R1 ten 2 90 10k 0603" });
+            var messages = new List<string>();
+            EventHandler<GenericEventArgs> report = (s, e) => messages.AddRange(e.Messages);
+            vm.SkipLines = 1;
+            vm.OnLoadingError += report;
+
+            vm.getComponentsFromMnt(2, file);
+
+            vm.OnLoadingError -= report;
+            vm.SkipLines = 0;
+            Assert.Equal(new[] { "Could not convert line 3, check the file!" }, messages);
+        }
+
+        [Fact]
         public void CsvExportEndsEachBoardWithOperatorAndBatchAndReportDoesNot()
         {
             LoadBoards(new[] { Part("R1", 1, 2, 0) }, new[] { Part("R1", 1, 2, 1) });
