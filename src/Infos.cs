@@ -136,7 +136,7 @@ namespace Visio
 
     public void LoadProject(String project)
     {
-      JsonInfosInstance.LoadedProject = project;
+      JsonInfosInstance.LoadedProject = Path.GetFileName(project);
     }
 
     public void SaveProjectsState(String projectName)

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using Visio.ProjectHandling;
 using Xunit;
 
@@ -34,7 +35,9 @@ namespace Visio.Tests
         [Fact]
         public void ProjectCountersCountSavesOfTheLoadedProjectAndClose()
         {
-            var infos = new JsonInfos();
+            // Infos' constructor needs ClickOnce, which Mono lacks; its counters are set here.
+            var opened = (Infos)FormatterServices.GetUninitializedObject(typeof(Infos));
+            var infos = opened.JsonInfosInstance = new JsonInfos();
             infos.IncrementProjectNumbers("board.vspj");
             Assert.Equal(1, infos.ProjectNumbers["board.vspj"]);
             Assert.Equal(1, infos.LoadedProjectNumbers);
@@ -43,7 +46,7 @@ namespace Visio.Tests
             Assert.False(infos.IsProjectLoaded);
             Assert.Equal(0, infos.LoadedProjectNumbers);
 
-            infos.LoadedProject = "board.vspj";
+            opened.LoadProject(Path.Combine(Path.GetTempPath(), "board.vspj"));
             Assert.Equal(1, infos.LoadedProjectNumbers);
             infos.IncrementProjectNumbers("other.vspj");
             Assert.Equal(2, infos.ProjectNumbers["board.vspj"]);
