@@ -33,6 +33,17 @@ namespace Visio.Tests
         }
 
         [Fact]
+        public void APortThatDoesNotOpenIsRefusedAndNoneCountsAsOpen()
+        {
+            ViewModelSerial serial = ViewModelSerial.ViewModelSerialInstance;
+
+            Assert.False(serial.InitSerialControlSelected("/dev/visio-no-such-port"));
+
+            Assert.Null(serial.Com);
+            Assert.StartsWith("Could not open /dev/visio-no-such-port", serial.ErrorMessage);
+        }
+
+        [Fact]
         public void ProjectCountersCountSavesOfTheLoadedProjectAndClose()
         {
             // Infos' constructor needs ClickOnce, which Mono lacks; its counters are set here.
