@@ -37,7 +37,8 @@ namespace Visio
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             toast = new ToastViewModel();
-            file.OnLoadingError += (s, args) => Dispatcher.Invoke(() => toast.ShowError(string.Join("\n", args.Messages)));
+            EventHandler<GenericEventArgs> showErrors = (s, args) => Dispatcher.Invoke(() => toast.ShowError(string.Join("\n", args.Messages)));
+            file.OnLoadingError += showErrors;
             file.OnLoadingWarning += (s, args) => Dispatcher.Invoke(() => toast.ShowWarning(string.Join("\n", args.Messages)));
 
             Prefs prefs = Prefs.PrefsInstance;
@@ -54,8 +55,8 @@ namespace Visio
             project.OnProgressUpdate += (s, value) => Dispatcher.Invoke(() => progress.Value = value);
             project.OnSaveCompleted += (s, args) => Dispatcher.Invoke(SaveCompleted);
             project.OnOpenCompleted += (s, args) => Dispatcher.Invoke(OpenCompleted);
-            project.OnLoadingError += (s, args) => Dispatcher.Invoke(() => toast.ShowError(string.Join("\n", args.Messages)));
-            project.OnSaveError += (s, args) => Dispatcher.Invoke(() => toast.ShowError(string.Join("\n", args.Messages)));
+            project.OnLoadingError += showErrors;
+            project.OnSaveError += showErrors;
         }
 
         private void Window_Closed(object sender, EventArgs e)
