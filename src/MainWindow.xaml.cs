@@ -163,6 +163,7 @@ namespace Visio
         private void SaveProject_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             ProjectInfoDialog info = AskProjectInfo();
+            project.getCurrentTimestamp();
             string fileName = info == null ? null : AskSave("Project|*.vspj", project.GetProjectName());
             if (fileName == null) return;
             savingProjectPath = fileName;
