@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +27,19 @@ namespace Visio.Tests
         }
 
         public void Dispose() => Directory.Delete(dir, true);
+
+        /// <summary>
+        /// What the file-settings dialog's OK sets. Prefs' constructor needs WPF, which Mono lacks,
+        /// so the shared instance is made without it.
+        /// </summary>
+        internal static void FileSettings(string separator, string order)
+        {
+            var prefs = (Prefs)FormatterServices.GetUninitializedObject(typeof(Prefs));
+            prefs.Separator = separator;
+            prefs.HeaderOrder = order;
+            prefs.GymQueue = new Queue<double[]>();
+            typeof(Prefs).GetField("prefs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, prefs);
+        }
 
         internal static Component Part(string name, double x, double y, int board, bool wrong = false, string image = "None")
         {
@@ -86,8 +101,8 @@ namespace Visio.Tests
         [Fact]
         public void BadPlacementLineIsReportedOnceByItsLineInTheFile()
         {
-            // "ten" is no number. Under Mono the separator lookup (Prefs) fails first, which
-            // reports the line the same way.
+            // "ten" is no number.
+            FileSettings(" ", "N,X,Y,R,V,P");
             string file = Path.Combine(dir, "bad.mnt");
             File.WriteAllLines(file, new[] { "header", "", "R1 ten 2 90 10k 0603" });
             var messages = new List<string>();
@@ -100,6 +115,60 @@ namespace Visio.Tests
             vm.OnLoadingError -= report;
             vm.SkipLines = 0;
             Assert.Equal(new[] { "Could not convert line 3, check the file!" }, messages);
+        }
+
+        [Fact]
+        public void PlacementFileOpensIntoEveryPanelBoardByTheHeaderOrder()
+        {
+            FileSettings(" ", "X,Y,N,R,V,P");
+            string mnt = Path.Combine(dir, "top.mnt");
+            File.WriteAllLines(mnt, new[] { "X Y Name Rot Value Package", "  10.5   -2     R1   90    10k   0603", "3      4.25   C2   180   100n  0402" });
+            vm.SkipLines = 1;
+            vm.InvertX = -1;
+            vm.NBoardsX = 2;
+
+            vm.LoadFile(mnt);
+
+            vm.SkipLines = 0;
+            Assert.Equal(2, vm.Components.Length);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(new[] { "R1", "C2" }, vm.Components[i].Select(c => c.Name));
+                Assert.All(vm.Components[i], c => Assert.Equal(i, c.Board));
+                Component r1 = vm.Components[i][0];
+                Assert.Equal(new object[] { -10.5, -2.0, 90.0, "10k", "0603", "None", "None" },
+                    new object[] { r1.XCoord, r1.YCoord, r1.Rotation, r1.Value, r1.Package, r1.WrongNote, r1.ImageUri });
+            }
+            Assert.NotSame(vm.Components[0][0], vm.Components[1][0]);
+
+            FileSettings(";", "V,P,N,X,Y,R");
+            string csv = Path.Combine(dir, "top.csv");
+            File.WriteAllLines(csv, new[] { "10k;0603;R1;10.5;-2;90" });
+
+            vm.LoadFile(csv);
+
+            Component r1Csv = Assert.Single(vm.Components[0]);
+            Assert.Equal(new object[] { "R1", -10.5, -2.0, 90.0, "10k", "0603" },
+                new object[] { r1Csv.Name, r1Csv.XCoord, r1Csv.YCoord, r1Csv.Rotation, r1Csv.Value, r1Csv.Package });
+        }
+
+        [Fact]
+        public void FileMatchListsMovedTurnedAddedAndRemovedPartsAndTheFiducial()
+        {
+            FileSettings(" ", "N,X,Y,R,V,P");
+            string oldFile = Path.Combine(dir, "old.mnt"), newFile = Path.Combine(dir, "new.mnt");
+            File.WriteAllLines(oldFile, new[] { "FID 0 0 0 - -", "R1 1 2 0 10k 0603", "R2 3 4 0 10k 0603", "C3 5 6 0 1u 0805", "U4 7 8 0 MCU QFP" });
+            File.WriteAllLines(newFile, new[] { "FID 0 0 0 - -", "R1 1 2 0 10k 0603", "R2 3 4.5 0 10k 0603", "C3 5 6 90 1u 0805", "D5 9 9 0 LED 0603" });
+            var matcher = new FileMatcher();
+            matcher.setFiducialComponent("FID");
+            matcher.loadOldFile(oldFile);
+            matcher.loadNewFile(newFile);
+
+            var result = matcher.Compare();
+
+            Assert.Equal(new[] { ("FID", null), ("R2", "MOD"), ("C3", "MOD"), ("D5", "ADD"), ("U4", "REM") },
+                result.Select(c => (c.Name, c.CompareStatus)));
+            Assert.Equal(4.5, result[1].YCoord);
         }
 
         [Fact]
