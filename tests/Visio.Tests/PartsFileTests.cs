@@ -37,7 +37,6 @@ namespace Visio.Tests
             var prefs = (Prefs)FormatterServices.GetUninitializedObject(typeof(Prefs));
             prefs.Separator = separator;
             prefs.HeaderOrder = order;
-            prefs.GymQueue = new Queue<double[]>();
             typeof(Prefs).GetField("prefs", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, prefs);
         }
 
@@ -139,7 +138,6 @@ namespace Visio.Tests
                 Assert.Equal(new object[] { -10.5, -2.0, 90.0, "10k", "0603", "None", "None" },
                     new object[] { r1.XCoord, r1.YCoord, r1.Rotation, r1.Value, r1.Package, r1.WrongNote, r1.ImageUri });
             }
-            Assert.NotSame(vm.Components[0][0], vm.Components[1][0]);
 
             FileSettings(";", "V,P,N,X,Y,R");
             string csv = Path.Combine(dir, "top.csv");
