@@ -138,7 +138,7 @@ namespace Visio
                 // the archive.
                 string actualFolder = newPath.Replace(".vspj", "");
                 string fileName = Path.GetFileNameWithoutExtension(newPath);
-                // Throws if that folder already exists, and the catch then reports a save error.
+                // A folder kept from an earlier save or open of this project is reused.
                 setupFolder(actualFolder);
                 // Repoints each component's ImageUri to the copy before SaveFile runs below.
                 string pictureUri = recalcPictureUri(actualFolder);
@@ -147,7 +147,7 @@ namespace Visio
                 ProgressUpdate(20);
                 // Runs only after the copy, because it deletes the folder the pictures came from.
                 // If that folder is a pictures folder, its parent project folder goes too. An
-                // empty result deletes nothing.
+                // empty result, as when every picture is already in this project, deletes nothing.
                 if (Path.GetFileName(pictureUri).Equals("pictures"))
                 {
                     deleteDirectory(Path.GetDirectoryName(pictureUri));
@@ -230,6 +230,8 @@ namespace Visio
                         continue;
                     }
 
+                    // A picture already in this folder, from an earlier save to the same path, stays.
+                    if (Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri)) == c.ImageUri) continue;
                     pictureUri = Path.GetDirectoryName(c.ImageUri);
                     string newFilePath = Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri));
                     File.Copy(c.ImageUri, newFilePath, true);
@@ -256,7 +258,8 @@ namespace Visio
 
 
                 string pictureUri = recalcPictureUriWrongComponents(actualFolder);
-
+                // Parts that are not exported still show their pictures, so their folder stays.
+                if (ViewModelFile.ViewModelFileInstance.Components.Any(b => b.Any(c => !c.IsWrong && Path.GetDirectoryName(c.ImageUri) == pictureUri))) pictureUri = "";
 
                 //eliminazione di eventuali immagini precedenti
                 if (Path.GetFileName(pictureUri).Equals("pictures"))
@@ -334,6 +337,8 @@ namespace Visio
                         continue;
                     }
 
+                    // A picture already in this folder, from an earlier save to the same path, stays.
+                    if (Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri)) == c.ImageUri) continue;
                     pictureUri = Path.GetDirectoryName(c.ImageUri);
                     string newFilePath = Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri));
                     File.Copy(c.ImageUri, newFilePath, true);
@@ -346,8 +351,8 @@ namespace Visio
         }
 
         /// <summary>
-        /// Creates a hidden working folder with pictures and info subfolders. An existing folder is
-        /// an error rather than being reused or cleared.
+        /// Creates a hidden working folder with pictures and info subfolders. An existing folder,
+        /// kept from an earlier save or open of the same project, is reused and not cleared.
         /// </summary>
         private void setupFolder(string folder)
         {
@@ -355,13 +360,9 @@ namespace Visio
             {
                 DirectoryInfo s = Directory.CreateDirectory(folder);
                 s.Attributes = FileAttributes.Hidden | FileAttributes.Directory;
-                Directory.CreateDirectory(folder + @"\pictures");
-                Directory.CreateDirectory(folder + @"\info");
             }
-            else
-            {
-                throw new Exception("Error creating directory!");
-            }
+            Directory.CreateDirectory(folder + @"\pictures");
+            Directory.CreateDirectory(folder + @"\info");
         }
 
         /// <summary>

@@ -68,19 +68,25 @@ namespace Visio.Tests
             Assert.Empty(errors);
             Assert.Equal(new[] { "errors.txt", "info/projectinfo.json", "pictures/r2.png" }, Entries(vspj));
             Assert.Equal("R2", File.ReadAllLines(Path.Combine(dir, "errors", "errors.txt")).Single().Split('|')[0]);
+            Assert.True(File.Exists(vm.Components[0][0].ImageUri));
         }
 
         [Fact]
-        public void SavingOverAnExistingWorkingFolderReportsAnError()
+        public void SavingAgainToTheSamePathReplacesTheProjectAndKeepsItsPictures()
         {
-            LoadBoards(new[] { Part("R1", 1, 2, 0) });
-            Directory.CreateDirectory(Path.Combine(dir, "job"));
+            LoadBoards(new[] { Part("R1", 1, 2, 0, image: Picture("r1.png")), Part("C2", 3, 4, 0) });
+            string vspj = Path.Combine(dir, "job.vspj");
+            AutoUpdateProject project = NewProject();
+            project.SaveProject(vspj, "", "Ann", "B7");
+            vm.Components[0][1].Value = "22k";
 
-            NewProject().SaveProject(Path.Combine(dir, "job.vspj"), "", "Ann", "B7");
+            project.SaveProject(vspj, "", "Ann", "B7");
 
-            Assert.Contains("Error while saving the project: Error creating directory!", errors);
-            Assert.Equal(0, completed);
-            Assert.False(File.Exists(Path.Combine(dir, "job.vspj")));
+            Assert.Empty(errors);
+            Assert.Equal(2, completed);
+            Assert.Equal(new[] { "info/projectinfo.json", "job.txt", "pictures/r1.png" }, Entries(vspj));
+            Assert.Equal("22k", File.ReadAllLines(Path.Combine(dir, "job", "job.txt"))[1].Split('|')[4]);
+            Assert.True(File.Exists(vm.Components[0][0].ImageUri));
         }
     }
 }
