@@ -32,10 +32,8 @@ namespace Visio
     // Does the comparison between the 2 loaded files
     public ObservableCollection<Component> Compare()
     {
-      // The collection is created once and kept, so a second call to Compare appends to the
-      // previous results instead of replacing them.
-      if (finalResult == null)
-        finalResult = new ObservableCollection<Component>();
+      // Each call starts a new collection, so a second Compare shows only its own results.
+      finalResult = new ObservableCollection<Component>();
 
       // A missing list counts as empty: with no old file every new part is ADD, and with no new
       // file every old part is REM.
@@ -200,9 +198,8 @@ namespace Visio
       }
       catch
       {
-        // An unopenable file yields null rather than an empty list; Compare then treats that side
-        // as empty.
-        return null;
+        // An unopenable file is passed on to the caller rather than compared as an empty list.
+        throw;
       }
 
       while ((line = file.ReadLine()) != null)
@@ -222,10 +219,9 @@ namespace Visio
           }
           catch (Exception)
           {
-            // The first line that cannot be parsed ends reading, and the parts read before it are
-            // kept. Because of this, a trailing footer or a malformed line in the middle silently
-            // truncates the list.
-            break;
+            // A line that cannot be parsed, such as a header or footer, is skipped and reading
+            // goes on with the next one.
+            continue;
           }
         }
       }

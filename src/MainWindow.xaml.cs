@@ -230,8 +230,16 @@ namespace Visio
             if (fiducial.ShowDialog() != true) return;
             FileMatcher matcher = new FileMatcher();
             matcher.setFiducialComponent(fiducial.Value);
-            matcher.loadOldFile(oldFile);
-            matcher.loadNewFile(newFile);
+            try
+            {
+                matcher.loadOldFile(oldFile);
+                matcher.loadNewFile(newFile);
+            }
+            catch (Exception ex)
+            {
+                toast.ShowError(ex.Message);
+                return;
+            }
             grid.ItemsSource = matcher.Compare();
             boardText.Content = "Match of " + Path.GetFileName(oldFile) + " and " + Path.GetFileName(newFile);
         }

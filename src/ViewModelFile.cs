@@ -76,7 +76,7 @@ namespace Visio
         public string FileName
         {
             get { return FileLoaded.FileName; }
-            set { try { FileLoaded.FileName = value; NotifyPropertyChanged("Filename"); } catch (Exception) { throw; } }
+            set { try { FileLoaded.FileName = value; NotifyPropertyChanged("FileName"); } catch (Exception) { throw; } }
         }
 
         public string Body
@@ -137,7 +137,7 @@ namespace Visio
         /// <summary>
         /// Rebuilds boards from the Board number stored on each line instead of copying one board
         /// across the panel. If the file can't be opened, the loader tries a .vis file with the
-        /// same name in the same folder, and returns silently if that fails too.
+        /// same name in the same folder, and passes that failure on to the caller.
         /// </summary>
         public void AutoUpdateProjectOpen(String filename)
         {
@@ -159,7 +159,7 @@ namespace Visio
                 }
                 catch
                 {
-                    return;
+                    throw;
                 }
             }
 
@@ -267,12 +267,13 @@ namespace Visio
                             GenericEventArgs ev = new GenericEventArgs();
                             ev.Messages.Enqueue("Formatting Error!");
                             LoadingError(ev);
-                            // After a formatting error the array is replaced with null slots, and
-                            // the outer loop then carries on filling the remaining boards from the
-                            // start.
+                            // After a formatting error every board is left empty, and the file is
+                            // neither read again for the other boards nor marked loaded.
                             Components = new ObservableCollection<Component>[NBoardsX * NBoardsY];
+                            for (int j = 0; j < Components.Length; j++)
+                                Components[j] = new ObservableCollection<Component>();
                             file.Close();
-                            break;
+                            return;
                         }
                     
                 }
@@ -343,9 +344,9 @@ namespace Visio
                     Components = new ObservableCollection<Component>[NBoardsX * NBoardsY];
                     for (int i = 0; i < (NBoardsY * NBoardsX); i++)
                     {
-                        // The same Component objects are placed in every board's collection, so a
-                        // change to a component through one board is seen through all the others.
-                        Components[i] = new ObservableCollection<Component>(components);
+                        // Each board gets its own copies of the parts, so each carries its own board
+                        // number, position and marks.
+                        Components[i] = new ObservableCollection<Component>(components.Select(c => new Component(c)));
                         foreach (Component component in Components[i])
                             component.Board = i;
                     }

@@ -98,6 +98,26 @@ namespace Visio.Tests
         }
 
         [Fact]
+        public void MalformedReportLineIsReportedOnceAndLeavesEveryBoardEmpty()
+        {
+            LoadBoards(new[] { Part("R1", 1.5, -2.25, 0) });
+            string file = Path.Combine(dir, "broken.txt");
+            vm.SaveFile(file);
+            File.AppendAllLines(file, new[] { "C2|3|4" });
+            var messages = new List<string>();
+            EventHandler<GenericEventArgs> report = (s, e) => messages.AddRange(e.Messages);
+            vm.NBoardsX = 2;
+            vm.OnLoadingError += report;
+
+            vm.RptProjectOpen(file);
+
+            vm.OnLoadingError -= report;
+            Assert.Equal(new[] { "Formatting Error!" }, messages);
+            Assert.Equal(2, vm.Components.Length);
+            Assert.All(vm.Components, Assert.Empty);
+        }
+
+        [Fact]
         public void BadPlacementLineIsReportedOnceByItsLineInTheFile()
         {
             // "ten" is no number.
@@ -145,7 +165,8 @@ namespace Visio.Tests
 
             vm.LoadFile(csv);
 
-            Component r1Csv = Assert.Single(vm.Components[0]);
+            Assert.Equal(new[] { 0, 1 }, vm.Components.Select(b => Assert.Single(b).Board));
+            Component r1Csv = vm.Components[0][0];
             Assert.Equal(new object[] { "R1", -10.5, -2.0, 90.0, "10k", "0603" },
                 new object[] { r1Csv.Name, r1Csv.XCoord, r1Csv.YCoord, r1Csv.Rotation, r1Csv.Value, r1Csv.Package });
         }
@@ -155,7 +176,7 @@ namespace Visio.Tests
         {
             FileSettings(" ", "N,X,Y,R,V,P");
             string oldFile = Path.Combine(dir, "old.mnt"), newFile = Path.Combine(dir, "new.mnt");
-            File.WriteAllLines(oldFile, new[] { "FID 0 0 0 - -", "R1 1 2 0 10k 0603", "R2 3 4 0 10k 0603", "C3 5 6 0 1u 0805", "U4 7 8 0 MCU QFP" });
+            File.WriteAllLines(oldFile, new[] { "Name X Y Rot Value Package", "FID 0 0 0 - -", "R1 1 2 0 10k 0603", "R2 3 4 0 10k 0603", "C3 5 6 0 1u 0805", "U4 7 8 0 MCU QFP" });
             File.WriteAllLines(newFile, new[] { "FID 0 0 0 - -", "R1 1 2 0 10k 0603", "R2 3 4.5 0 10k 0603", "C3 5 6 90 1u 0805", "D5 9 9 0 LED 0603" });
             var matcher = new FileMatcher();
             matcher.setFiducialComponent("FID");
@@ -167,6 +188,10 @@ namespace Visio.Tests
             Assert.Equal(new[] { ("FID", null), ("R2", "MOD"), ("C3", "MOD"), ("D5", "ADD"), ("U4", "REM") },
                 result.Select(c => (c.Name, c.CompareStatus)));
             Assert.Equal(4.5, result[1].YCoord);
+
+            matcher.loadOldFile(newFile);
+            Assert.Equal(new[] { "FID" }, matcher.Compare().Select(c => c.Name));
+            Assert.Throws<FileNotFoundException>(() => matcher.loadNewFile(Path.Combine(dir, "missing.mnt")));
         }
 
         [Fact]
