@@ -21,9 +21,8 @@ namespace Visio
             setupDirectory();
 
 
-            // The converter is located relative to the current working directory, not the
-            // executable's folder, so launching from another directory breaks the lookup.
-            string path = Directory.GetCurrentDirectory() + "\\poppler-0.68.0\\bin\\";
+            // The converter is located in the executable's folder, whatever the current directory.
+            string path = AppDomain.CurrentDomain.BaseDirectory + "poppler-0.68.0\\bin\\";
 
             process.StartInfo.WorkingDirectory = path;
             process.StartInfo.FileName = "pdftoppm.exe";
@@ -38,6 +37,7 @@ namespace Visio
             // Blocks until pdftoppm exits, so the returned PNG path exists once this returns,
             // unless conversion failed.
             process.WaitForExit();
+            process.Close();
 
             return boardImagesDirectory + Path.GetFileNameWithoutExtension(pdfFileName) + ".png";
 

@@ -77,10 +77,10 @@ namespace Visio
             reportViewer.Refresh();
             reportViewer.RefreshReport();
         }
-        private static string _path = Directory.GetCurrentDirectory();
+        private static string _path = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
         /// <summary>
-        /// Resolved once from the current directory at type initialization, so later directory
-        /// changes do not affect it.
+        /// Resolved once from the executable's folder at type initialization, so the current
+        /// directory does not affect it.
         /// </summary>
         public static string ContentStart = _path + "\\Reports\\ComponentErrorsReport.rdlc";
     }

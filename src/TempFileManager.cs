@@ -35,9 +35,10 @@ namespace Visio {
 
 
       foreach (String file in Files) {
-        // Clearing read-only lets File.Delete succeed; a locked file stays and the loop continues.
-        File.SetAttributes(file, FileAttributes.Normal);
+        // Clearing read-only lets File.Delete succeed; a locked or vanished file stays and the loop
+        // continues.
         try {
+          File.SetAttributes(file, FileAttributes.Normal);
           File.Delete(file);
         }
         catch (Exception) {
