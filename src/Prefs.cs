@@ -89,8 +89,8 @@ namespace Visio
         }
         
         /// <summary>
-        /// The range test uses the current field value, not the incoming one. The outcome of an
-        /// assignment therefore depends on what was stored before it.
+        /// A value outside 1 to 999.9 is stored as 1. The jog step's default of 0.1 is outside
+        /// that range too, so it is stored as 1.
         /// </summary>
         public double MultiplierX
         {
@@ -99,7 +99,7 @@ namespace Visio
             {
                 if (multiplierX != value)
                 {
-                    if (multiplierX < 1 || multiplierX > 999.9)
+                    if (value < 1 || value > 999.9)
                     {
                         multiplierX = 1;
                     }
@@ -118,7 +118,7 @@ namespace Visio
             {
                 if (multiplierY != value)
                 {
-                    if (multiplierY < 1 || multiplierY > 999.9)
+                    if (value < 1 || value > 999.9)
                     {
                         multiplierY = 1;
                     }
@@ -137,7 +137,7 @@ namespace Visio
             {
                 if (jogMovement != value)
                 {
-                    if (jogMovement < 1 || jogMovement > 999.9)
+                    if (value < 1 || value > 999.9)
                     {
                         jogMovement = 1;
                     }

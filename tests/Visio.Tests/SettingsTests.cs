@@ -33,6 +33,22 @@ namespace Visio.Tests
         }
 
         [Fact]
+        public void MultipliersAndJogStepKeepValuesInRangeAndStoreOneForOthers()
+        {
+            // Prefs' constructor needs WPF, which Mono lacks; its fields start at 0 here.
+            var prefs = (Prefs)FormatterServices.GetUninitializedObject(typeof(Prefs));
+            prefs.MultiplierX = 5.335;
+            prefs.MultiplierY = 7;
+            prefs.JogMovement = 2.5;
+            Assert.Equal((5.335, 7.0, 2.5), (prefs.MultiplierX, prefs.MultiplierY, prefs.JogMovement));
+
+            prefs.MultiplierX = 1000;
+            prefs.MultiplierY = 0.5;
+            prefs.JogMovement = 0.1;
+            Assert.Equal((1.0, 1.0, 1.0), (prefs.MultiplierX, prefs.MultiplierY, prefs.JogMovement));
+        }
+
+        [Fact]
         public void APortThatDoesNotOpenIsRefusedAndNoneCountsAsOpen()
         {
             ViewModelSerial serial = ViewModelSerial.ViewModelSerialInstance;
