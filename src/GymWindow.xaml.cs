@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -42,14 +44,19 @@ namespace Visio
             }
             else
             {
-                GymButton = "Stop Gym";
-                string coords = Coords.Text.Replace('.', ',');
+                string coords = Coords.Text.Replace(',', '.');
                 string[] c = coords.Split('-');
-                // Values pair up as x,y: "1.5-2-3-4" enqueues (1.5, 2) and (3, 4). An odd count
-                // makes c[i + 1] throw.
+                // Values pair up as x,y: "1.5-2-3-4" enqueues (1.5, 2) and (3, 4), and "1,5" reads
+                // as 1.5 in any culture. An odd count or a value that is no number starts nothing.
+                if (c.Length % 2 != 0 || !c.All(v => double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+                {
+                    Serial.ErrorMessage = "Gym needs x-y pairs of numbers, e.g. 1.5-2-3-4";
+                    return;
+                }
+                GymButton = "Stop Gym";
                 for(int i = 0; i < c.Length; i+=2)
                 {
-                    Prefs.PrefsInstance.GymQueue.Enqueue(new double[] { Convert.ToDouble(c[i]), Convert.ToDouble(c[i + 1]) });
+                    Prefs.PrefsInstance.GymQueue.Enqueue(new double[] { Convert.ToDouble(c[i], CultureInfo.InvariantCulture), Convert.ToDouble(c[i + 1], CultureInfo.InvariantCulture) });
                 }
                 
                 Serial.Gym();
