@@ -238,6 +238,7 @@ namespace Visio {
             set
             {
                 automaticallyCompareComponents = value;
+                NotifyPropertyChanged("AutomaticallyCompareComponents");
             }
         }
 
@@ -272,6 +273,7 @@ namespace Visio {
             // The port comes from the serial view model here, while Import takes it from
             // Prefs.ComName.
             Com = Serial.Com;
+            Camera = Preferences.CameraName;
             StepRecDown = Preferences.StepRecDown;
             StepRecUp = Preferences.StepRecUp;
             StepRecDx = Preferences.StepRecDx;
@@ -286,7 +288,7 @@ namespace Visio {
             // Marker holds the display label, e.g. images/markerBig.png gives "Very Large"; an
             // unrecognised URI gives an empty string.
             Marker = getMarkerTypeFromUri(Preferences.MarkerUri);
-            ComboBoxMarker.SelectedItem = Marker;
+            ComboBoxMarker.SelectedItem = ComboBoxMarker.Items.Cast<ComboBoxItem>().FirstOrDefault(i => (string)i.Content == Marker);
             // Toast must be created after the application's main window exists, because
             // ToastViewModel anchors its notifiers to that window.
             Toast = new ToastViewModel();
@@ -345,7 +347,7 @@ namespace Visio {
                 if (saved) {
                     Toast.ShowSuccess("Preferences exported to " + dlg.FileName + "!");
                 } else {
-                    Toast.ShowSuccess("Couldn't export preferences, try again!");
+                    Toast.ShowError("Couldn't export preferences, try again!");
                 }
 
             }
@@ -373,6 +375,7 @@ namespace Visio {
                     Com = Prefs.PrefsInstance.ComName;
                     Camera = Prefs.PrefsInstance.CameraName;
                     ShotDelay = Prefs.PrefsInstance.ShotDelay;
+                    Zoom = Prefs.PrefsInstance.Zoom;
                     StepRecDown = Prefs.PrefsInstance.StepRecDown;
                     StepRecUp = Prefs.PrefsInstance.StepRecUp;
                     StepRecSx = Prefs.PrefsInstance.StepRecSx;
@@ -448,7 +451,7 @@ namespace Visio {
                 Toast.ShowSuccess("Preferences saved!");
                 Close();
             } else {
-                Toast.ShowSuccess("Couldn't save preferences, try again!");
+                Toast.ShowError("Couldn't save preferences, try again!");
             }
 
 
