@@ -194,9 +194,8 @@ namespace Visio
         {
 
             DateTime dt = DateTime.Now;
-            // Fields are joined with no separators and no zero padding, so the string's length
-            // varies with the values.
-            string currentTimestamp = dt.Year.ToString() + dt.Month.ToString() + dt.Day.ToString() + dt.Hour.ToString() + dt.Minute.ToString() + dt.Second.ToString();
+            // Fields are zero-padded, so two different times never give the same name.
+            string currentTimestamp = dt.ToString("yyyyMMddHHmmss");
             return currentTimestamp;
         }
         #endregion
@@ -269,9 +268,9 @@ namespace Visio
             if (IsSettingLowerPosition)
             {
                 lowerPosition = new System.Windows.Point(x, y);
-                // The displayed size at click time is kept so recalcPositions can map the point to
-                // bitmap pixels.
-                imageSizeForLowerPosition = new Size(boardImage.ActualWidth, boardImage.ActualHeight);
+                // The photo's displayed size is kept so recalcPositions can map the point to bitmap
+                // pixels; the image itself grows when a marker overhangs the photo's edge.
+                imageSizeForLowerPosition = background.Rect.Size;
 
                 IsSettingLowerPosition = false;
                 IsLowerPositionSet = true;
@@ -310,7 +309,7 @@ namespace Visio
             if (IsSettingUpperPosition)
             {
                 upperPosition = new System.Windows.Point(x, y);
-                imageSizeForUpperPosition = new Size(boardImage.ActualWidth, boardImage.ActualHeight);
+                imageSizeForUpperPosition = background.Rect.Size;
 
                 IsSettingUpperPosition = false;
                 IsUpperPositionSet = true;
@@ -344,7 +343,7 @@ namespace Visio
             if (isSettingZeroPosition)
             {
                 zeroRefPosition = new System.Windows.Point(x, y);
-                imageSizeForZeroPosition = new Size(boardImage.ActualWidth, boardImage.ActualHeight);
+                imageSizeForZeroPosition = background.Rect.Size;
 
 
                 IsSettingZeroPosition = false;
@@ -394,9 +393,10 @@ namespace Visio
 
         private void btCreateFai_Click(object sender, RoutedEventArgs e)
         {
+            Bitmap boardImageNoFai = null;
             try
             {
-                Bitmap boardImageNoFai = new Bitmap(originalBoardImagePath);
+                boardImageNoFai = new Bitmap(originalBoardImagePath);
                 boardImageNoFai.SetResolution(300, 300);
 
                 Size currentImageSize = new Size(boardImageNoFai.Width, boardImageNoFai.Height);
@@ -431,6 +431,7 @@ namespace Visio
                         components.ElementAt(i).ImageUri = Path.Combine(pictureDir, components.ElementAt(i).Name + ".jpeg");
 
                     }
+                    cropBitmap.Dispose();
 
                 }
 
@@ -442,6 +443,10 @@ namespace Visio
             {
                 toast.ShowError(error.Message);
                 DialogResult = false;
+            }
+            finally
+            {
+                boardImageNoFai?.Dispose();
             }
 
         }

@@ -66,6 +66,7 @@ namespace Visio
         public void OnUnloaded()
         {
             _notifier.Dispose();
+            _ErrorsNotifier.Dispose();
         }
         public void ShowInformation(String message)
         {
