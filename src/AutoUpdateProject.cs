@@ -230,10 +230,10 @@ namespace Visio
                         continue;
                     }
 
-                    // A picture already in this folder, from an earlier save to the same path, stays.
-                    if (Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri)) == c.ImageUri) continue;
-                    pictureUri = Path.GetDirectoryName(c.ImageUri);
                     string newFilePath = Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri));
+                    // A picture already in this folder, from an earlier save to the same path, stays.
+                    if (newFilePath == c.ImageUri) continue;
+                    pictureUri = Path.GetDirectoryName(c.ImageUri);
                     File.Copy(c.ImageUri, newFilePath, true);
                     c.ImageUri = newFilePath;
                 }
@@ -337,10 +337,10 @@ namespace Visio
                         continue;
                     }
 
-                    // A picture already in this folder, from an earlier save to the same path, stays.
-                    if (Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri)) == c.ImageUri) continue;
-                    pictureUri = Path.GetDirectoryName(c.ImageUri);
                     string newFilePath = Path.Combine(squarePicturesFolder, Path.GetFileName(c.ImageUri));
+                    // A picture already in this folder, from an earlier save to the same path, stays.
+                    if (newFilePath == c.ImageUri) continue;
+                    pictureUri = Path.GetDirectoryName(c.ImageUri);
                     File.Copy(c.ImageUri, newFilePath, true);
                     c.ImageUri = newFilePath;
 
