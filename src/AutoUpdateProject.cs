@@ -110,30 +110,30 @@ namespace Visio
         /// Runs SaveProject on a new foreground thread, so the application stays alive until the
         /// save finishes.
         /// </summary>
-        public void StartThreadSaveProject(string newPath, string origianFilePath, string operatore, string batch)
+        public void StartThreadSaveProject(string newPath, string originalFilePath, string operatore, string batch)
         {
             //run thread
 
-            threadSaveProject = new Thread(() => SaveProject(newPath, origianFilePath, operatore, batch));
+            threadSaveProject = new Thread(() => SaveProject(newPath, originalFilePath, operatore, batch));
             threadSaveProject.Start();
         }
 
-        public void StartThreadExportErrors(string newPath, string origianFilePath, string operatore, string batch)
+        public void StartThreadExportErrors(string newPath, string originalFilePath, string operatore, string batch)
         {
             //run thread
 
-            threadExportErrors = new Thread(() => ExportErrors(newPath, origianFilePath, operatore, batch));
+            threadExportErrors = new Thread(() => ExportErrors(newPath, originalFilePath, operatore, batch));
             threadExportErrors.Start();
         }
 
-        public void SaveProject(string newPath, string origianFilePath, string operatore, string batch, int duplicateNumber = 0)
+        public void SaveProject(string newPath, string originalFilePath, string operatore, string batch, int duplicateNumber = 0)
         {
             try
             {
 
                 // IsSaving stays true until either the success path or the catch clears it.
                 ViewModelFile.ViewModelFileInstance.IsSaving = true;
-                double updateProgress = 0, progress = 0;
+                double updateProgress = 0;
                 // Every ".vspj" in the path is removed, so "a.vspj" becomes the folder "a" beside
                 // the archive.
                 string actualFolder = newPath.Replace(".vspj", "");
@@ -222,7 +222,6 @@ namespace Visio
 
             for (int i = 0; i < ViewModelFile.ViewModelFileInstance.Components.Length; i++)
             {
-                int s = ViewModelFile.ViewModelFileInstance.Components[0].Count * ViewModelFile.ViewModelFileInstance.Components.Length;
                 foreach (Component c in ViewModelFile.ViewModelFileInstance.Components[i])
                 {
                     if (c.ImageUri.Equals("None"))
@@ -246,12 +245,12 @@ namespace Visio
         /// Same steps as SaveProject, but only components with IsWrong set have their pictures
         /// copied, and SaveFileErrors writes the component file.
         /// </summary>
-        public void ExportErrors(string newPath, string origianFilePath, string operatore, string batch, int duplicateNumber = 0)
+        public void ExportErrors(string newPath, string originalFilePath, string operatore, string batch, int duplicateNumber = 0)
         {
             try
             {
                 ViewModelFile.ViewModelFileInstance.IsSaving = true;
-                double updateProgress = 0, progress = 0;
+                double updateProgress = 0;
                 string actualFolder = newPath.Replace(".vspj", "");
                 string fileName = Path.GetFileNameWithoutExtension(newPath);
                 setupFolder(actualFolder);
@@ -327,7 +326,6 @@ namespace Visio
 
             for (int i = 0; i < ViewModelFile.ViewModelFileInstance.Components.Length; i++)
             {
-                int s = ViewModelFile.ViewModelFileInstance.Components[0].Count * ViewModelFile.ViewModelFileInstance.Components.Length;
                 foreach (Component c in ViewModelFile.ViewModelFileInstance.Components[i])
                 {
                     if (!c.IsWrong) continue;
