@@ -76,7 +76,7 @@ namespace Visio
         public string FileName
         {
             get { return FileLoaded.FileName; }
-            set { try { FileLoaded.FileName = value; NotifyPropertyChanged("FileName"); } catch (Exception) { throw; } }
+            set { FileLoaded.FileName = value; NotifyPropertyChanged("FileName"); }
         }
 
         public string Body
@@ -146,21 +146,13 @@ namespace Visio
 
             string line;
             StreamReader file;
-            Component c = new Component();
             try
             {
                 file = System.IO.File.OpenText(filename);
             }
             catch
             {
-                try
-                {
-                    file = System.IO.File.OpenText(Path.Combine(Path.GetDirectoryName(filename), (Path.GetFileNameWithoutExtension(filename) + ".vis")));
-                }
-                catch
-                {
-                    throw;
-                }
+                file = System.IO.File.OpenText(Path.Combine(Path.GetDirectoryName(filename), (Path.GetFileNameWithoutExtension(filename) + ".vis")));
             }
 
             while (!file.EndOfStream)
@@ -180,9 +172,9 @@ namespace Visio
                             // null unless later lines fill them.
                             if (Components.Length <= component.Board)
                             {
-                                ObservableCollection<Component>[] old = new ObservableCollection<Component>[component.Board + 1];
-                                Array.Copy(Components, old, Components.Length);
-                                Components = old;
+                                ObservableCollection<Component>[] grown = new ObservableCollection<Component>[component.Board + 1];
+                                Array.Copy(Components, grown, Components.Length);
+                                Components = grown;
                             }
                             if (Components[component.Board] == null)
                             {
@@ -191,7 +183,7 @@ namespace Visio
                             Components[component.Board].Add(component);
                         }));
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
                         // On a bad line the partial result is dropped and the exception is passed
                         // on to the caller, unlike the other loaders, which report it through
@@ -262,7 +254,7 @@ namespace Visio
                             Components[component.Board].Add(component);
 
                         }
-                        catch (Exception E)
+                        catch (Exception)
                         {
                             GenericEventArgs ev = new GenericEventArgs();
                             ev.Messages.Enqueue("Formatting Error!");
@@ -286,12 +278,7 @@ namespace Visio
 
         private Queue<String> splitToListProject(String line)
         {
-            String[] separators = new String[1];
-            separators[0] = "|";
-
-            String[] splitted;
-
-            splitted = line.Split(separators, System.StringSplitOptions.None);
+            String[] splitted = line.Split(new String[] { "|" }, System.StringSplitOptions.None);
             return new Queue<string>(splitted);
         }
 
@@ -352,7 +339,7 @@ namespace Visio
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // On failure every board gets an empty collection rather than null, so code that
                 // walks Components[i] can still iterate. The file is still marked loaded below.
@@ -401,7 +388,6 @@ namespace Visio
         public ObservableCollection<Component>[] getComponentsFromMnt(int boardNumber, string filename)
         {
             ObservableCollection<Component>[] components = new ObservableCollection<Component>[boardNumber];
-            Component component = new Component();
 
             for (int i = 0; i < (boardNumber); i++)
             {
@@ -426,16 +412,15 @@ namespace Visio
                         // so a board can end up with fewer components than the file has lines.
                         try
                         {
-                            String[] splitted;
                             // Quotes are stripped before splitting, so quoted fields come through
                             // as bare text.
-                            splitted = splitToArrayMNT(line.Replace("\"", ""));
-                            component = new Component(splitted, i);
+                            String[] splitted = splitToArrayMNT(line.Replace("\"", ""));
+                            Component component = new Component(splitted, i);
                             component.XCoord *= invertX;
                             component.YCoord *= invertY;
                             components[i].Add(component);
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             GenericEventArgs ev = new GenericEventArgs();
                             ev.Messages.Enqueue("Could not convert line " + lineNumber + ", check the file!");
@@ -481,10 +466,8 @@ namespace Visio
         {
             while (line.IndexOf("  ") != -1)
                 line = line.Replace("  ", " ");
-            String[] splitted = new String[10];
-            String[] separators = new String[1];
-            separators[0] = Prefs.PrefsInstance.Separator;
-            splitted = line.Split(separators, System.StringSplitOptions.None);
+            String[] separators = { Prefs.PrefsInstance.Separator };
+            String[] splitted = line.Split(separators, System.StringSplitOptions.None);
             return new Queue<String>(splitted);
         }
 
@@ -497,10 +480,8 @@ namespace Visio
         {
             while (line.IndexOf("  ") != -1)
                 line = line.Replace("  ", " ");
-            String[] splitted = new String[10];
-            String[] separators = new String[1];
-            separators[0] = Prefs.PrefsInstance.Separator;
-            splitted = line.Trim().Split(separators, System.StringSplitOptions.None);
+            String[] separators = { Prefs.PrefsInstance.Separator };
+            String[] splitted = line.Trim().Split(separators, System.StringSplitOptions.None);
             return splitted;
         }
 
@@ -549,7 +530,7 @@ namespace Visio
             {
                 File.WriteAllLines(filename, writer);
             }
-            catch (DirectoryNotFoundException e)
+            catch (DirectoryNotFoundException)
             {
                 // Let the user know that the directory they have entered does not exist.
                 throw new DirectoryNotFoundException();
@@ -598,19 +579,7 @@ namespace Visio
                 }
                 counter = 0;
             }
-            try
-            {
-                File.WriteAllLines(filename, writer);
-            }
-            catch (DirectoryNotFoundException e)
-            {
-                // Let the user know that the directory they have entered does not exist.
-                throw e;
-            }
-            catch (IOException e)
-            {
-                throw e;
-            }
+            File.WriteAllLines(filename, writer);
         }
 
         /// <summary>
@@ -659,7 +628,7 @@ namespace Visio
             {
                 File.WriteAllLines(filename, writer);
             }
-            catch (DirectoryNotFoundException e)
+            catch (DirectoryNotFoundException)
             {
                 // Let the user know that the directory they have entered does not exist.
                 throw new DirectoryNotFoundException();
