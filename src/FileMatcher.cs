@@ -189,18 +189,9 @@ namespace Visio
     private List<Component> getComponentsFromFile(String filename)
     {
       List<Component> tmpList = new List<Component>();
-      Component component = null;
       String line;
-      StreamReader file;
-      try
-      {
-        file = new StreamReader(filename);
-      }
-      catch
-      {
-        // An unopenable file is passed on to the caller rather than compared as an empty list.
-        throw;
-      }
+      // An unopenable file is passed on to the caller rather than compared as an empty list.
+      StreamReader file = new StreamReader(filename);
 
       while ((line = file.ReadLine()) != null)
       {
@@ -212,7 +203,7 @@ namespace Visio
         {
           try
           {
-            component = new Component(splitToArrayMNT(line), 0);
+            Component component = new Component(splitToArrayMNT(line), 0);
             component.XCoord = component.XCoord * invertX;
             component.YCoord = component.YCoord * invertY;
             tmpList.Add(component);
@@ -238,12 +229,10 @@ namespace Visio
       {
         line = line.Replace("  ", " ");
       }
-      String[] newLine = new String[10];
       String[] splitters = { Prefs.PrefsInstance.Separator };
       // StringSplitOptions.None keeps empty fields, so two separators in a row shift the later
       // columns.
-      newLine = line.Trim().Split(splitters, StringSplitOptions.None);
-      return newLine;
+      return line.Trim().Split(splitters, StringSplitOptions.None);
     }
 
     /// <summary>
