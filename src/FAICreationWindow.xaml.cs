@@ -257,8 +257,8 @@ namespace Visio
         {
             // GetPosition relative to boardImage gives coordinates in the image's own space, so
             // the current zoom and pan do not change the stored point.
-            double x = e.GetPosition((IInputElement)boardImage).X;
-            double y = e.GetPosition((IInputElement)boardImage).Y;
+            double x = e.GetPosition(boardImage).X;
+            double y = e.GetPosition(boardImage).Y;
 
             // Ends the capture that boardImage_MouseLeftButtonDown starts for panning.
             boardImage.ReleaseMouseCapture();
@@ -463,8 +463,7 @@ namespace Visio
             }
             else
             {
-                Exception e = new Exception("Can't save because a file with this name already exists!");
-                throw e;
+                throw new Exception("Can't save because a file with this name already exists!");
             }
         }
 
@@ -496,13 +495,13 @@ namespace Visio
         {
 
             // Each click adds 0.2 to both axes, so zooming keeps the aspect ratio.
-            ScaleTransform magicTrans = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
+            ScaleTransform scaleTransform = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
             double adder = 0.2;
-            magicTrans.ScaleX += adder;
-            magicTrans.ScaleY += adder;
+            scaleTransform.ScaleX += adder;
+            scaleTransform.ScaleY += adder;
         }
 
-        private void btSelecLower_Click(object sender, RoutedEventArgs e)
+        private void btSelectLower_Click(object sender, RoutedEventArgs e)
         {
             if (IsSettingLowerPosition == false)
             {
@@ -529,26 +528,26 @@ namespace Visio
         private void btZoomMinus_Click(object sender, RoutedEventArgs e)
         {
 
-            ScaleTransform magicTrans = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
+            ScaleTransform scaleTransform = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
             double adder = -0.2;
 
             // Zoom-out stops once the scale is at or below 1.
-            if (magicTrans.ScaleX <= 1)
+            if (scaleTransform.ScaleX <= 1)
                 return;
 
-            magicTrans.ScaleX += adder;
-            magicTrans.ScaleY += adder;
+            scaleTransform.ScaleX += adder;
+            scaleTransform.ScaleY += adder;
         }
 
         private void boardImage_MouseWheel(object sender, MouseWheelEventArgs e)
         {
-            ScaleTransform magicTrans = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
+            ScaleTransform scaleTransform = (ScaleTransform)((TransformGroup)boardImage.RenderTransform).Children.Last(tr => tr is ScaleTransform);
             double adder = e.Delta > 0 ? 0.2 : -0.2;
-            if (adder < 0 && magicTrans.ScaleX <= 1)
+            if (adder < 0 && scaleTransform.ScaleX <= 1)
                 return;
 
-            magicTrans.ScaleX += adder;
-            magicTrans.ScaleY += adder;
+            scaleTransform.ScaleX += adder;
+            scaleTransform.ScaleY += adder;
         }
 
         private void recalcPositions(ref Point position, Size previousSize, Size newSize)
