@@ -326,24 +326,24 @@ namespace Visio
             {
                 // Se non è rpt controllo se l'utente ha inserito un ordine 
 
-                string test = OrderText.Text;
-                if (test.Length == 0)
+                string headerOrder = OrderText.Text;
+                if (headerOrder.Length == 0)
                 {
-                    test = "N,X,Y,R,V,P";
+                    headerOrder = "N,X,Y,R,V,P";
                 }
 
                 // Trailing commas are dropped, e.g. "N,X,Y,," becomes "N,X,Y", and an empty field
                 // falls back to "N,X,Y,R,V,P".
-                while (test.Length > 0 && test[test.Length - 1] == ',')
+                while (headerOrder.Length > 0 && headerOrder[headerOrder.Length - 1] == ',')
                 {
-                    test = test.Substring(0, test.Length - 1);
+                    headerOrder = headerOrder.Substring(0, headerOrder.Length - 1);
                 }
 
 
                 // The reference corner is only set for non-RPT files. For RPT files
                 // BoardFidRefPosition keeps its earlier value.
-                SetFIdRefPosition();
-                Prefs.PrefsInstance.HeaderOrder = test;
+                SetFidRefPosition();
+                Prefs.PrefsInstance.HeaderOrder = headerOrder;
                 if (Space.IsChecked == true)
                 {
                     Prefs.PrefsInstance.Separator = " ";
@@ -432,7 +432,7 @@ namespace Visio
 
 
 
-        private void SetFIdRefPosition()
+        private void SetFidRefPosition()
         {
             bool isChecked = BottomLeft.IsChecked == true;
             if(isChecked)

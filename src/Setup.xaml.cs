@@ -302,16 +302,16 @@ namespace Visio {
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             // With no SelectedValuePath, SelectedValue is the ComboBoxItem itself, whose ToString
             // gives "System.Windows.Controls.ComboBoxItem: Very Large".
-            String test = ComboBoxMarker.SelectedValue.ToString();
+            String markerType = ComboBoxMarker.SelectedValue.ToString();
             // Cutting at the first space and trimming leaves "Very Large", which must match a
             // label returned by getMarkerTypeFromUri.
-            test = test.Substring(test.IndexOf(' ')).Trim();
+            markerType = markerType.Substring(markerType.IndexOf(' ')).Trim();
             // Nothing to do when the chosen size is already the stored one.
-            if (test == getMarkerTypeFromUri(Preferences.MarkerUri)) { }
+            if (markerType == getMarkerTypeFromUri(Preferences.MarkerUri)) { }
             else {
                 // The marker URI is updated in Prefs as soon as the selection changes, before Save
                 // is pressed.
-                Marker = Prefs.PrefsInstance.SetMarkerUri(test);
+                Marker = Prefs.PrefsInstance.SetMarkerUri(markerType);
             }
         }
 
@@ -443,7 +443,7 @@ namespace Visio {
             Prefs.PrefsInstance.HueErrorScore = HueErrorScore;
             Prefs.PrefsInstance.AutomaticMoveOnFidRefSet = AutomaticMoveOnFidRefSet;
             Prefs.PrefsInstance.AutomaticallyCompareComponents = AutomaticallyCompareComponents;
-            // Relative path, resolved against the process working directory.
+            // SavePrefs reads this value as the mark for the per-user config file under AppData.
             bool saveprefs = Prefs.PrefsInstance.SavePrefs("SMDVISIO\\conf");
             // Blocks the UI thread for one second before the outcome is reported.
             Thread.Sleep(1000);
