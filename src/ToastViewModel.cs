@@ -17,7 +17,7 @@ namespace Visio
     /// </summary>
     public class ToastViewModel : INotifyPropertyChanged
     {
-        private readonly Notifier _ErrorsNotifier;
+        private readonly Notifier _errorsNotifier;
 
         private readonly Notifier _notifier;
 
@@ -44,7 +44,7 @@ namespace Visio
                 cfg.DisplayOptions.Width = 250;
             });
 
-            _ErrorsNotifier = new Notifier(cfg =>
+            _errorsNotifier = new Notifier(cfg =>
             {
                 cfg.PositionProvider = new WindowPositionProvider(
                     parentWindow: Application.Current.MainWindow,
@@ -66,7 +66,7 @@ namespace Visio
         public void OnUnloaded()
         {
             _notifier.Dispose();
-            _ErrorsNotifier.Dispose();
+            _errorsNotifier.Dispose();
         }
         public void ShowInformation(String message)
         {
@@ -108,27 +108,27 @@ namespace Visio
 
         public void ShowWarning(String message)
         {
-            _ErrorsNotifier.ShowWarning(message, new MessageOptions { FreezeOnMouseEnter = true, UnfreezeOnMouseLeave = true });
+            _errorsNotifier.ShowWarning(message, new MessageOptions { FreezeOnMouseEnter = true, UnfreezeOnMouseLeave = true });
             if (ViewModelSerial.ViewModelSerialInstance != null) ViewModelSerial.ViewModelSerialInstance.ErrorMessage = message; //mostra l'errore
         }
         public void ShowWarning(String message, MessageOptions opts)
         {
             opts.FreezeOnMouseEnter = true;
             opts.UnfreezeOnMouseLeave = true;
-            _ErrorsNotifier.ShowWarning(message, opts);
+            _errorsNotifier.ShowWarning(message, opts);
             if (ViewModelSerial.ViewModelSerialInstance != null) ViewModelSerial.ViewModelSerialInstance.ErrorMessage = message; //mostra l'errore
         }
 
         public void ShowError(String message)
         {
-            _ErrorsNotifier.ShowError(message, new MessageOptions { FreezeOnMouseEnter = true, UnfreezeOnMouseLeave = true });
+            _errorsNotifier.ShowError(message, new MessageOptions { FreezeOnMouseEnter = true, UnfreezeOnMouseLeave = true });
             if (ViewModelSerial.ViewModelSerialInstance != null) ViewModelSerial.ViewModelSerialInstance.ErrorMessage = message; //mostra l'errore
         }
         public void ShowError(String message, MessageOptions opts)
         {
             opts.FreezeOnMouseEnter = true;
             opts.UnfreezeOnMouseLeave = true;
-            _ErrorsNotifier.ShowError(message, opts);
+            _errorsNotifier.ShowError(message, opts);
             if (ViewModelSerial.ViewModelSerialInstance != null) ViewModelSerial.ViewModelSerialInstance.ErrorMessage = message; //mostra l'errore
         }
 
