@@ -62,7 +62,7 @@ namespace Visio
             btn.Content = j.ToString() + " " + BoardRotations[j] + "°";
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void OkButton_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
         }
@@ -78,7 +78,7 @@ namespace Visio
             DialogResult = false;
         }
 
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = false;
         }
