@@ -63,10 +63,8 @@ namespace Visio
         }
         private void createManualPicturesFolder()
         {
-            //directory info
             DirectoryInfo directoryInfo = Directory.CreateDirectory(manualPicturesFolder);
             directoryInfo.Attributes = FileAttributes.Directory;
-            Directory.CreateDirectory(manualPicturesFolder);
         }
 
         private void saveManualPicture(string filename)
